@@ -16,8 +16,8 @@ namespace Launcher_KUN
 	{
 		//定数
 		const string INI_FILE = "設定ファイル.ini";
-		const string DATA_FILE = "Data\\DataFile.txt";
-		const string FOLDER_ICON_FILE = "Icon\\folder.ico";
+		const string DATA_FILE = "Data/DataFile.txt";
+		const string FOLDER_ICON_FILE = "Icon/folder.ico";
 		const int TITLE_HEIGHT = 20;
 		const int PAGE_BUTTON_HEIGHT = 24;
 
@@ -28,6 +28,12 @@ namespace Launcher_KUN
 			{
 				SetStyle(ControlStyles.StandardClick | ControlStyles.StandardDoubleClick, true);
 			}
+			//離した位置がコントロール内の時だけクリック
+			protected override void OnMouseClick(MouseEventArgs e)
+			{
+				if (ClientRectangle.Contains(e.Location))
+					base.OnMouseClick(e);
+			}
 		}
 		//DoubleClickButtonクラス
 		public class DoubleClickButton : Button
@@ -35,6 +41,12 @@ namespace Launcher_KUN
 			public DoubleClickButton()
 			{
 				SetStyle(ControlStyles.StandardClick | ControlStyles.StandardDoubleClick, true);
+			}
+			//離した位置がコントロール内の時だけクリック
+			protected override void OnMouseClick(MouseEventArgs e)
+			{
+				if (ClientRectangle.Contains(e.Location))
+					base.OnMouseClick(e);
 			}
 		}
 		//Pageクラス
@@ -618,6 +630,7 @@ namespace Launcher_KUN
 		{
 			//メニューが非表示にならないので、一応。
 			ContextMenuStrip.Dispose();
+			ContextMenuStrip = null;
 
 			int windowWidth = 0, windowHeight = 0;
 			Form formSetting = new Form();
@@ -787,6 +800,7 @@ namespace Launcher_KUN
 		{
 			//メニューが非表示にならないので、一応。
 			ContextMenuStrip.Dispose();
+			ContextMenuStrip = null;
 
 			int windowWidth = 0, windowHeight = 0;
 			Form formSetting = new Form();
@@ -973,6 +987,7 @@ namespace Launcher_KUN
 		{
 			//メニューが非表示にならないので、一応。
 			ContextMenuStrip.Dispose();
+			ContextMenuStrip = null;
 
 			int windowWidth = 0, windowHeight = 0;
 			Form formSetting = new Form();
@@ -1180,6 +1195,7 @@ namespace Launcher_KUN
 			ContextMenuStrip.Visible = false;
 			ContextMenuStrip.Items.Clear();
 			ContextMenuStrip.Dispose();
+			ContextMenuStrip = null;
 		}
 
 		private void MenuItemCancel_Click(object s, EventArgs e)
@@ -1188,6 +1204,7 @@ namespace Launcher_KUN
 			ContextMenuStrip.Visible = false;
 			ContextMenuStrip.Items.Clear();
 			ContextMenuStrip.Dispose();
+			ContextMenuStrip = null;
 		}
 
 		private void FormLauncher_KeyUp(object s, KeyEventArgs e)
@@ -1265,7 +1282,10 @@ namespace Launcher_KUN
 						if (tempButton.ClientRectangle.Contains(mousePoint))
 						{
 							if (0 != pages[index].items.Count)
+							{
 								fromPageIndex = index;
+								toPageIndex = index;
+							}
 							Cursor.Current = Cursors.Hand;
 							return;
 						}
@@ -1418,6 +1438,7 @@ namespace Launcher_KUN
 						if (tempPictureBox.ClientRectangle.Contains(mousePoint))
 						{
 							fromItemIndex = index;
+							toItemIndex = index;
 							Cursor.Current = Cursors.Hand;
 							return;
 						}
@@ -1580,6 +1601,7 @@ namespace Launcher_KUN
 						if (tempButton.ClientRectangle.Contains(mousePoint))
 						{
 							fromItemIndex = index;
+							toItemIndex = index;
 							Cursor.Current = Cursors.Hand;
 							return;
 						}
@@ -1725,6 +1747,10 @@ namespace Launcher_KUN
 		private bool IsEventHandlerAttached(Control control, string eventName)
 		{
 			System.Reflection.FieldInfo field = typeof(Control).GetField("Event" + eventName,
+						System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+			//Monoのキー名
+			if (null == field)
+				field = typeof(Control).GetField(eventName + "Event",
 						System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
 			if (field != null)
 			{
