@@ -113,6 +113,10 @@ namespace Launcher_KUN.Tests
 		{
 			Raise(form, "KeyUp", new KeyEventArgs(key));
 		}
+		protected void Tab()
+		{
+			typeof(Control).GetMethod("ProcessDialogKey", MEMBERS).Invoke(form, new object[] { Keys.Tab });
+		}
 		protected static void Enter(Control control)
 		{
 			Cursor.Position = control.PointToScreen(new Point(control.Width / 2, control.Height / 2));

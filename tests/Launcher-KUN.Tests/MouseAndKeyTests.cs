@@ -29,7 +29,7 @@ namespace Launcher_KUN.Tests
 		}
 
 		[Fact]
-		public void ClickAndHoverOnAGroupButtonShowItsItems()
+		public void ClickHoverAndTabOnAGroupButtonShowItsItems()
 		{
 			WriteData(Line(0, "Tools", 0, Script("hello"), ""), Line(1, "Other", 0, Script("hello2"), ""));
 			Start();
@@ -39,6 +39,11 @@ namespace Launcher_KUN.Tests
 			Assert.Equal(new[] { "Tools", "Other", "空", "hello" }, Shown());
 			Raise(GroupButton(2), "MouseHover", System.EventArgs.Empty);
 			Assert.Equal(new[] { "Tools", "Other", "空", "hello" }, Shown());
+
+			//Tab はアイテム、次のグループの順
+			Tab();
+			Tab();
+			Assert.Equal(new[] { "Tools", "Other", "空", "hello2" }, Shown());
 		}
 
 		[Fact]
