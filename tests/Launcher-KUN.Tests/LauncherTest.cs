@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -41,13 +40,12 @@ namespace Launcher_KUN.Tests
 		}
 
 		//Program と同じ起動
-		protected FormLauncher Start()
+		protected void Start()
 		{
 			Application.EnableVisualStyles();
 			form = new FormLauncher();
 			form.Show();
 			Application.DoEvents();
-			return form;
 		}
 
 		//起動した時に引数をログに書くスクリプト
