@@ -136,7 +136,7 @@ namespace Launcher_KUN
 					iconFileName = FileName;
 				else
 					iconFileName = FOLDER_ICON_FILE;
-				pictureBox.Image = Icon.ExtractAssociatedIcon(iconFileName).ToBitmap();
+				pictureBox.Image = Icon.ExtractAssociatedIcon(File.Exists(iconFileName) ? iconFileName : FOLDER_ICON_FILE).ToBitmap();
 				targetFileName = FileName;
 				itemName = Path.GetFileName(targetFileName);
 				commandLineOption = "";
@@ -242,8 +242,9 @@ namespace Launcher_KUN
 			{
 				File.WriteAllText(INI_FILE, data);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show("設定ファイルに書き込めません。\n" + ex.Message);
 				return;
 			}
 		}
@@ -275,6 +276,9 @@ namespace Launcher_KUN
 			{
 				int j = i;
 				splitLine = splitDataFile[j].Split(',');
+				//値の「,」「%」は「%2C」「%25」で書かれている
+				for (int k = 0; k < splitLine.Length; k++)
+					splitLine[k] = splitLine[k].Replace("%2C", ",").Replace("%25", "%");
 				if (7 == splitLine.Length)
 				{
 					if (num < int.Parse(splitLine[0].Trim()))
@@ -314,24 +318,27 @@ namespace Launcher_KUN
 					for (int i = 0; i < pages[p].items.Count; i++)
 					{
 						Item item = pages[p].items[i];
+						//値の「%」「,」は「%25」「%2C」で書く
 						data += string.Format("{0}, {1}, {2}, {3}, {4}, {5}, {6}\n"
 							, p
-							, pages[p].pageName
+							, pages[p].pageName.Replace("%", "%25").Replace(",", "%2C")
 							, i
-							, item.itemName
-							, item.iconFileName
-							, item.targetFileName
-							, item.commandLineOption);
+							, item.itemName.Replace("%", "%25").Replace(",", "%2C")
+							, item.iconFileName.Replace("%", "%25").Replace(",", "%2C")
+							, item.targetFileName.Replace("%", "%25").Replace(",", "%2C")
+							, item.commandLineOption.Replace("%", "%25").Replace(",", "%2C"));
 					}
 				}
 			}
 
 			try
 			{
+				Directory.CreateDirectory(Path.GetDirectoryName(DATA_FILE));
 				File.WriteAllText(DATA_FILE, data);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show("データファイルに書き込めません。\n" + ex.Message);
 				return;
 			}
 		}
@@ -466,7 +473,7 @@ namespace Launcher_KUN
 				{
 					tempPage.items[itemIndex].pictureBox.BackColor = Color.LightGray;
 				}
-				tempPage.items[itemIndex].pictureBox.Image = Icon.ExtractAssociatedIcon(tempPage.items[itemIndex].iconFileName).ToBitmap();
+				tempPage.items[itemIndex].pictureBox.Image = Icon.ExtractAssociatedIcon(File.Exists(tempPage.items[itemIndex].iconFileName) ? tempPage.items[itemIndex].iconFileName : FOLDER_ICON_FILE).ToBitmap();
 				tempPage.items[itemIndex].pictureBox.SizeMode = PictureBoxSizeMode.Zoom;
 				if (!IsEventHandlerAttached(tempPage.items[itemIndex].pictureBox, "MouseDown"))
 					tempPage.items[itemIndex].pictureBox.MouseDown += (s, e) => PictureBox_MouseDown(s, e);
@@ -768,7 +775,7 @@ namespace Launcher_KUN
 			Button button = new Button();
 			formSetting.Controls.Add(button);
 			button.Text = "更新";
-			button.Location = new Point(0, textBoxess[textBoxess.Count - 1][0].Location.Y + textBoxess[textBoxess.Count - 1][0].Height);
+			button.Location = new Point(0, 0 == textBoxess.Count ? titleLabels[0].Location.Y + titleLabels[0].Height : textBoxess[textBoxess.Count - 1][0].Location.Y + textBoxess[textBoxess.Count - 1][0].Height);
 			windowHeight = 50 + button.Location.Y + button.Height;
 
 			button.Click += (se, ev) =>
@@ -952,7 +959,7 @@ namespace Launcher_KUN
 			Button button = new Button();
 			formSetting.Controls.Add(button);
 			button.Text = "更新";
-			button.Location = new Point(0, textBoxess[textBoxess.Count - 1][0].Location.Y + textBoxess[textBoxess.Count - 1][0].Height);
+			button.Location = new Point(0, 0 == textBoxess.Count ? titleLabels[0].Location.Y + titleLabels[0].Height : textBoxess[textBoxess.Count - 1][0].Location.Y + textBoxess[textBoxess.Count - 1][0].Height);
 			windowHeight = 50 + button.Location.Y + button.Height;
 
 			button.Click += (se, ev) =>
@@ -1154,7 +1161,7 @@ namespace Launcher_KUN
 			Button button = new Button();
 			formSetting.Controls.Add(button);
 			button.Text = "更新";
-			button.Location = new Point(0, textBoxess[textBoxess.Count - 1][0].Location.Y + textBoxess[textBoxess.Count - 1][0].Height);
+			button.Location = new Point(0, 0 == textBoxess.Count ? titleLabels[0].Location.Y + titleLabels[0].Height : textBoxess[textBoxess.Count - 1][0].Location.Y + textBoxess[textBoxess.Count - 1][0].Height);
 			windowHeight = 50 + button.Location.Y + button.Height;
 
 			button.Click += (se, ev) =>

@@ -20,10 +20,10 @@ namespace Launcher_KUN.Tests
 		{
 			WriteData(Line(0, "Tools", 0, Script("hello"), ""), Line(1, "Other", 0, Script("hello2"), ""));
 			Start();
-			Answer("グループ名変更", d => Change(d, 1, "Misc"));
+			Answer("グループ名変更", d => Change(d, 1, "Misc, 2"));
 			Menu("グループ名変更");
-			Assert.Equal(new[] { "Tools", "Misc", "空", "hello" }, Shown());
-			Assert.Equal(new[] { "Tools", "Misc" }, DataColumn(1));
+			Assert.Equal(new[] { "Tools", "Misc, 2", "空", "hello" }, Shown());
+			Assert.Equal(new[] { "Tools", "Misc%2C 2" }, DataColumn(1));
 		}
 
 		[Fact]
@@ -71,6 +71,18 @@ namespace Launcher_KUN.Tests
 			}
 			Assert.Equal(new[] { "Tools", "空", "howdy" }, Shown());
 			Assert.Null(form.ContextMenuStrip);
+		}
+
+		[Fact]
+		public void EveryDialogOpensWithoutItems()
+		{
+			Start();
+			foreach (string action in new[] { "グループ名変更", "アイテム名変更", "コマンドラインオプション変更" })
+			{
+				Answer(action, d => Press(d, "更新"));
+				Menu(action);
+			}
+			Assert.Equal(new[] { "空" }, Shown());
 		}
 
 		[Fact]

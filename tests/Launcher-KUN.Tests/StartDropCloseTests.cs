@@ -13,19 +13,34 @@ namespace Launcher_KUN.Tests
 		public void StartShowsTheIniPositionAndTheGroupsOfTheDataFile()
 		{
 			File.WriteAllText("設定ファイル.ini", "300\n200\n1.5\n");
-			WriteData(Line(0, "Tools", 0, Script("hello"), ""), Line(0, "Tools", 1, Script("world"), ""), Line(1, "Other", 0, Script("hello2"), ""));
+			WriteData(Line(0, "Tools", 0, Script("hello"), ""), Line(0, "Tools", 1, Path.Combine(dir, "gone.sh"), ""), Line(1, "Other", 0, Script("hello2"), ""));
 			Start();
 			Assert.Equal(new Point(300, 200), form.Location);
 			Assert.Equal(1.5, Field<double>("bairituHosei"));
-			Assert.Equal(new[] { "Tools", "Other", "空", "hello", "world" }, Shown());
+			Assert.Equal(new[] { "Tools", "Other", "空", "hello", "gone" }, Shown());
 		}
 
 		[Fact]
-		public void StartWithoutFilesShowsOneEmptyGroupAtTheOrigin()
+		public void StartWithoutFilesShowsOneEmptyGroupAtTheOriginAndCloseMakesTheDataFolder()
 		{
+			Directory.Delete("Data");
 			Start();
 			Assert.Equal(new Point(0, 0), form.Location);
 			Assert.Equal(new[] { "空" }, Shown());
+			Drop(form, Script("hello"));
+			form.Close();
+			Assert.Equal(new[] { "hello.sh" }, DataColumn(3));
+		}
+
+		[Fact]
+		public void AFailedWriteOfTheDataFileIsShown()
+		{
+			Directory.CreateDirectory(DATA_FILE);
+			Start();
+			bool shown = false;
+			Answer("", d => { shown = true; d.Close(); });
+			form.Close();
+			Assert.True(shown);
 		}
 
 		[Fact]
