@@ -276,9 +276,8 @@ namespace Launcher_KUN
 			{
 				int j = i;
 				splitLine = splitDataFile[j].Split(',');
-				//値の「,」「%」は「%2C」「%25」で書かれている
 				for (int k = 0; k < splitLine.Length; k++)
-					splitLine[k] = splitLine[k].Replace("%2C", ",").Replace("%25", "%");
+					splitLine[k] = UnescapeValue(splitLine[k]);
 				if (7 == splitLine.Length)
 				{
 					if (num < int.Parse(splitLine[0].Trim()))
@@ -306,6 +305,15 @@ namespace Launcher_KUN
 			}
 			pages.Add(new Page(MinEmptyNumber(pages)));
 		}
+		//データファイルの値: 「%」「,」は「%25」「%2C」で書く
+		private static string EscapeValue(string value)
+		{
+			return value.Replace("%", "%25").Replace(",", "%2C");
+		}
+		private static string UnescapeValue(string value)
+		{
+			return value.Replace("%2C", ",").Replace("%25", "%");
+		}
 		//データファイル書き込み
 		private void WriteDataFile()
 		{
@@ -318,15 +326,14 @@ namespace Launcher_KUN
 					for (int i = 0; i < pages[p].items.Count; i++)
 					{
 						Item item = pages[p].items[i];
-						//値の「%」「,」は「%25」「%2C」で書く
 						data += string.Format("{0}, {1}, {2}, {3}, {4}, {5}, {6}\n"
 							, p
-							, pages[p].pageName.Replace("%", "%25").Replace(",", "%2C")
+							, EscapeValue(pages[p].pageName)
 							, i
-							, item.itemName.Replace("%", "%25").Replace(",", "%2C")
-							, item.iconFileName.Replace("%", "%25").Replace(",", "%2C")
-							, item.targetFileName.Replace("%", "%25").Replace(",", "%2C")
-							, item.commandLineOption.Replace("%", "%25").Replace(",", "%2C"));
+							, EscapeValue(item.itemName)
+							, EscapeValue(item.iconFileName)
+							, EscapeValue(item.targetFileName)
+							, EscapeValue(item.commandLineOption));
 					}
 				}
 			}
