@@ -361,7 +361,7 @@ namespace Launcher_KUN
 
 			Controls.Clear();
 
-			double g_hosei2 = bairituHosei * (double)Screen.PrimaryScreen.Bounds.Width / 1920d;
+			double hosei = bairituHosei * (double)Screen.PrimaryScreen.Bounds.Width / 1920d;
 
 			int itemCount;
 			try
@@ -407,19 +407,19 @@ namespace Launcher_KUN
 					pageButtons[pageIndex].TabStop = false;
 				}
 				pageButtons[pageIndex].TextAlign = ContentAlignment.MiddleLeft;
-				pageButtons[pageIndex].Font = new Font(pageButtons[pageIndex].Font.FontFamily, (int)(g_hosei2 * 8.0));
+				pageButtons[pageIndex].Font = new Font(pageButtons[pageIndex].Font.FontFamily, (int)(hosei * 8.0));
 				templabel.Font = pageButtons[pageIndex].Font;
 				templabel.Text = pageButtons[pageIndex].Text;
-				int tempwidth = Math.Max(templabel.Width + 10, (int)(g_hosei2 * 24));
+				int tempwidth = Math.Max(templabel.Width + 10, (int)(hosei * 24));
 				Controls.Remove(templabel);
 				if (0 != pages[pageIndex].items.Count)
 				{
 					pageButtons[pageIndex].Width = tempwidth;
-					pageButtons[pageIndex].Height = (int)(g_hosei2 * 24);
+					pageButtons[pageIndex].Height = (int)(hosei * 24);
 				}
 				else
 				{
-					pageButtons[pageIndex].Size = new Size((int)(g_hosei2 * 24), (int)(g_hosei2 * 24));
+					pageButtons[pageIndex].Size = new Size((int)(hosei * 24), (int)(hosei * 24));
 				}
 
 				if (0 == pageIndex)
@@ -429,7 +429,7 @@ namespace Launcher_KUN
 				}
 				else
 				{
-					if (g_hosei2 * 232 >= (pageButtons[pageIndex - 1].Location.X + pageButtons[pageIndex - 1].Width) + pageButtons[pageIndex].Width)
+					if (hosei * 232 >= (pageButtons[pageIndex - 1].Location.X + pageButtons[pageIndex - 1].Width) + pageButtons[pageIndex].Width)
 					{
 						pageButtons[pageIndex].Location = new Point(pageButtons[pageIndex - 1].Location.X + pageButtons[pageIndex - 1].Width, pageButtons[pageIndex - 1].Location.Y);
 					}
@@ -464,7 +464,7 @@ namespace Launcher_KUN
 			for (int i = 0; i < itemCount; i++)
 			{
 				int itemIndex = i;
-				tempPage.items[itemIndex].pictureBox.Size = new Size((int)(g_hosei2 * 32), (int)(g_hosei2 * 32));
+				tempPage.items[itemIndex].pictureBox.Size = new Size((int)(hosei * 32), (int)(hosei * 32));
 				if (0 == itemIndex)
 					tempPage.items[itemIndex].pictureBox.Location = new Point(0, nextY);
 				else
@@ -502,8 +502,8 @@ namespace Launcher_KUN
 				{
 					tempPage.items[itemIndex].button.TabIndex = itemIndex + 1;
 				}
-				tempPage.items[itemIndex].button.Size = new Size((int)(g_hosei2 * 200), (int)(g_hosei2 * 32));
-				tempPage.items[itemIndex].button.Location = new Point((int)(g_hosei2 * 32), tempPage.items[itemIndex].pictureBox.Location.Y);
+				tempPage.items[itemIndex].button.Size = new Size((int)(hosei * 200), (int)(hosei * 32));
+				tempPage.items[itemIndex].button.Location = new Point((int)(hosei * 32), tempPage.items[itemIndex].pictureBox.Location.Y);
 				tempPage.items[itemIndex].button.FlatStyle = FlatStyle.Flat;
 				if (tempCurrentItem == itemIndex)
 					tempPage.items[itemIndex].button.BackColor = Color.DarkGray;
@@ -512,7 +512,7 @@ namespace Launcher_KUN
 					tempPage.items[itemIndex].button.BackColor = Color.LightGray;
 				}
 				tempPage.items[itemIndex].button.TextAlign = ContentAlignment.MiddleLeft;
-				tempPage.items[itemIndex].button.Font = new Font(pages[tempCurrentPage].items[itemIndex].button.Font.FontFamily, (int)(g_hosei2 * 8.0));
+				tempPage.items[itemIndex].button.Font = new Font(pages[tempCurrentPage].items[itemIndex].button.Font.FontFamily, (int)(hosei * 8.0));
 				tempPage.items[itemIndex].button.Text = pages[tempCurrentPage].items[itemIndex].itemName.Replace("&", "&&");
 				if (!IsEventHandlerAttached(tempPage.items[itemIndex].button, "GotFocus"))
 					tempPage.items[itemIndex].button.GotFocus += (s, e) => Button_GotFocus(s, e, itemIndex);
@@ -531,7 +531,7 @@ namespace Launcher_KUN
 				Controls.Add(tempPage.items[itemIndex].button);
 			}
 
-			this.MinimumSize = new Size((int)(g_hosei2 * 232 + 16), (int)Math.Max((g_hosei2 * 100), nextY + TITLE_HEIGHT + (g_hosei2 * 16)) + TITLE_HEIGHT);
+			this.MinimumSize = new Size((int)(hosei * 232 + 16), (int)Math.Max((hosei * 100), nextY + TITLE_HEIGHT + (hosei * 16)) + TITLE_HEIGHT);
 			Size = this.MinimumSize;
 			this.MaximumSize = this.MinimumSize;
 			if (-1 == tempCurrentItem || tempPage.items.Count <= tempCurrentItem)
@@ -787,13 +787,13 @@ namespace Launcher_KUN
 
 			button.Click += (se, ev) =>
 			{
-				int itemCountt = 0;
+				int row = 0;
 				for (int p = 0; p < pages.Count; p++)
 				{
 					if (0 != pages[p].items.Count)
 					{
-						pages[p].pageName = textBoxess[itemCountt][2].Text;
-						itemCountt++;
+						pages[p].pageName = textBoxess[row][2].Text;
+						row++;
 					}
 				}
 				formSetting.Close();
@@ -971,15 +971,15 @@ namespace Launcher_KUN
 
 			button.Click += (se, ev) =>
 			{
-				int itemCountt = 0;
+				int row = 0;
 				for (int p = 0; p < pages.Count; p++)
 				{
 					if (0 != pages[p].items.Count)
 					{
 						for (int i = 0; i < pages[p].items.Count; i++)
 						{
-							pages[p].items[i].itemName = textBoxess[itemCountt][4].Text;
-							itemCountt++;
+							pages[p].items[i].itemName = textBoxess[row][4].Text;
+							row++;
 						}
 					}
 				}
@@ -1173,15 +1173,15 @@ namespace Launcher_KUN
 
 			button.Click += (se, ev) =>
 			{
-				int itemCountt = 0;
+				int row = 0;
 				for (int p = 0; p < pages.Count; p++)
 				{
 					if (0 != pages[p].items.Count)
 					{
 						for (int i = 0; i < pages[p].items.Count; i++)
 						{
-							pages[p].items[i].commandLineOption = textBoxess[itemCountt][6].Text;
-							itemCountt++;
+							pages[p].items[i].commandLineOption = textBoxess[row][6].Text;
+							row++;
 						}
 					}
 				}
