@@ -274,8 +274,7 @@ namespace Launcher_KUN
 			splitDataFile = dataFile.Split('\n');
 			for (int i = 1; i < splitDataFile.Length; i++)
 			{
-				int j = i;
-				splitLine = splitDataFile[j].Split(',');
+				splitLine = splitDataFile[i].Split(',');
 				for (int k = 0; k < splitLine.Length; k++)
 					splitLine[k] = UnescapeValue(splitLine[k]);
 				if (7 == splitLine.Length)
@@ -361,7 +360,7 @@ namespace Launcher_KUN
 
 			Controls.Clear();
 
-			double hosei = bairituHosei * (double)Screen.PrimaryScreen.Bounds.Width / 1920d;
+			double hosei = bairituHosei * Screen.PrimaryScreen.Bounds.Width / 1920d;
 
 			int itemCount;
 			try
@@ -399,7 +398,7 @@ namespace Launcher_KUN
 				pageButtons[pageIndex].FlatStyle = FlatStyle.Flat;
 				if (0 != pages[pageIndex].items.Count)
 				{
-					pageButtons[pageIndex].Text = pages[pageIndex].pageName.Replace("&", "&&"); ;
+					pageButtons[pageIndex].Text = pages[pageIndex].pageName.Replace("&", "&&");
 				}
 				else
 				{
@@ -697,7 +696,7 @@ namespace Launcher_KUN
 								tempTextBoxes[i].Text = pages[p].pageName;
 								break;
 						}
-						if ((int)2 != i)
+						if (2 != i)
 						{
 							tempLabels[i].AutoSize = true;
 							tempTextBoxes[i].AutoSize = false;
@@ -717,7 +716,7 @@ namespace Launcher_KUN
 					{
 						formSetting.Controls.Add(tempLabels[i]);
 						formSetting.Controls.Add(tempTextBoxes[i]);
-						if ((int)2 != i)
+						if (2 != i)
 							widths[i] = Math.Max(tempLabels[i].Width + 10, widths[i]);
 						else
 						{
@@ -862,25 +861,25 @@ namespace Launcher_KUN
 							tempLabels[j].Font = tempTextBoxes[j].Font;
 							switch (j)
 							{
-								case (int)0:
+								case 0:
 									tempLabels[j].Text = p.ToString();
 									tempTextBoxes[j].Text = p.ToString();
 									break;
-								case (int)1:
+								case 1:
 									tempLabels[j].Text = pages[p].pageName;
 									tempTextBoxes[j].Text = pages[p].pageName;
 									break;
-								case (int)2:
+								case 2:
 									tempLabels[j].Text = i.ToString();
 									tempTextBoxes[j].Text = i.ToString();
 									break;
-								case (int)3:
-								case (int)4:
+								case 3:
+								case 4:
 									tempLabels[j].Text = pages[p].items[i].itemName;
 									tempTextBoxes[j].Text = pages[p].items[i].itemName;
 									break;
 							}
-							if ((int)4 != j)
+							if (4 != j)
 							{
 								tempLabels[j].AutoSize = true;
 								tempTextBoxes[j].AutoSize = false;
@@ -900,7 +899,7 @@ namespace Launcher_KUN
 						{
 							formSetting.Controls.Add(tempLabels[j]);
 							formSetting.Controls.Add(tempTextBoxes[j]);
-							if ((int)4 != j)
+							if (4 != j)
 								widths[j] = Math.Max(tempLabels[j].Width + 10, widths[j]);
 							else
 							{
@@ -1032,7 +1031,7 @@ namespace Launcher_KUN
 			{
 				widths[j] = 0;
 				titleLabels[j].AutoSize = true;
-				if ((int)6 != j)
+				if (6 != j)
 					widths[j] = titleLabels[j].Width + 10;
 				else
 				{
@@ -1056,33 +1055,33 @@ namespace Launcher_KUN
 							tempLabels[j].Font = tempTextBoxes[j].Font;
 							switch (j)
 							{
-								case (int)0:
+								case 0:
 									tempLabels[j].Text = p.ToString();
 									tempTextBoxes[j].Text = p.ToString();
 									break;
-								case (int)1:
+								case 1:
 									tempLabels[j].Text = pages[p].pageName;
 									tempTextBoxes[j].Text = pages[p].pageName;
 									break;
-								case (int)2:
+								case 2:
 									tempLabels[j].Text = i.ToString();
 									tempTextBoxes[j].Text = i.ToString();
 									break;
-								case (int)3:
+								case 3:
 									tempLabels[j].Text = pages[p].items[i].itemName;
 									tempTextBoxes[j].Text = pages[p].items[i].itemName;
 									break;
-								case (int)4:
+								case 4:
 									tempLabels[j].Text = pages[p].items[i].targetFileName;
 									tempTextBoxes[j].Text = pages[p].items[i].targetFileName;
 									break;
-								case (int)5:
-								case (int)6:
+								case 5:
+								case 6:
 									tempLabels[j].Text = pages[p].items[i].commandLineOption;
 									tempTextBoxes[j].Text = pages[p].items[i].commandLineOption;
 									break;
 							}
-							if ((int)6 != j)
+							if (6 != j)
 							{
 								tempLabels[j].AutoSize = true;
 								tempTextBoxes[j].AutoSize = false;
@@ -1102,7 +1101,7 @@ namespace Launcher_KUN
 						{
 							formSetting.Controls.Add(tempLabels[j]);
 							formSetting.Controls.Add(tempTextBoxes[j]);
-							if ((int)6 != j)
+							if (6 != j)
 								widths[j] = Math.Max(tempLabels[j].Width + 10, widths[j]);
 							else
 							{
