@@ -414,11 +414,11 @@ namespace Launcher_KUN
 				if (0 != pages[pageIndex].items.Count)
 				{
 					pageButtons[pageIndex].Width = tempwidth;
-					pageButtons[pageIndex].Height = (int)(hosei * 24);
+					pageButtons[pageIndex].Height = (int)(hosei * PAGE_BUTTON_HEIGHT);
 				}
 				else
 				{
-					pageButtons[pageIndex].Size = new Size((int)(hosei * 24), (int)(hosei * 24));
+					pageButtons[pageIndex].Size = new Size((int)(hosei * 24), (int)(hosei * PAGE_BUTTON_HEIGHT));
 				}
 
 				if (0 == pageIndex)
